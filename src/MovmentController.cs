@@ -101,7 +101,7 @@ public class MovmentController : MonoBehaviour
         view = Camera.main.gameObject;
         // currentHeight starts at 0, so the collider grows towards its target at crouchSpeed per
         // second.
-        targetHeight = slideHeight;
+        targetHeight = playerHeight;
         movement.action.Enable(); // data from the InputActions
         look.action.Enable();
         jump.action.Enable();
@@ -280,7 +280,7 @@ public class MovmentController : MonoBehaviour
         Vector3 inputDirection = new Vector3(input.x*walkSpeed, 0, input.y > 0 ? input.y*sprintSpeed : input.y*walkSpeed)*(isSlidding?0:1);
         // The velocity is turned into the player's local space so it can be compared with the
         // local input target.
-        Vector3 difference = inputDirection - Quaternion.Inverse(playerRB.rotation) * playerRB.velocity; // we want to pull the velocity towards the target
+        Vector3 difference = inputDirection - Quaternion.Inverse(playerRB.rotation) * (playerRB.velocity - enviromentVelocity); // we want to pull the velocity towards the target
         if(inputDirection.z > 0)
         {
             // Moving forward, a negative z difference is dropped, so turning never brakes forward
