@@ -81,7 +81,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public static Camera main => Engine.objects.Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c);
+        public static Camera main => Engine.All<Camera>().FirstOrDefault();
     }
 
     public enum CursorLockMode
@@ -119,11 +119,14 @@ namespace UnityEngine
         public const float fixedStep = 0.02f;
         internal static readonly List<GameObject> objects = new List<GameObject>();
 
+        // Every component of the type in the scene.
+        internal static IEnumerable<T> All<T>() => objects.SelectMany(o => o.components).OfType<T>();
+
         // One fixed step: Start on each script not yet started, FixedUpdate on each, the physics
         // step, then Update on each.
         public static void Step()
         {
-            List<MonoBehaviour> scripts = objects.SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
+            List<MonoBehaviour> scripts = All<MonoBehaviour>().ToList();
             foreach (MonoBehaviour script in scripts.Where(s => !s.started))
             {
                 script.started = true;

@@ -1,7 +1,6 @@
 // Stand-in for Unity: boxes and capsules, sphere casts and a plain rigid-body step, written from
 // what the scripts call. No friction, no rotation from contacts.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -101,15 +100,13 @@ namespace UnityEngine
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         private const float contactOffset = 0.01f;
 
-        private static IEnumerable<T> All<T>() => Engine.objects.SelectMany(o => o.components).OfType<T>();
-
         // Sphere tracing: each move is the gap to the collider, so it never passes a surface.
         // Colliders that the sphere overlaps where it starts are skipped.
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default;
             direction = direction.normalized;
-            foreach (Collider collider in All<Collider>().Where(c => c.Gap(origin, radius, out _) >= 0))
+            foreach (Collider collider in Engine.All<Collider>().Where(c => c.Gap(origin, radius, out _) >= 0))
             {
                 for (float distance = 0; distance <= maxDistance;)
                 {
@@ -127,14 +124,14 @@ namespace UnityEngine
         }
 
         // Kinematic bodies move first, so the others are pushed out of where they now are.
-        internal static void Simulate() => All<Rigidbody>().OrderBy(b => !b.isKinematic).ToList().ForEach(b => b.Step(Time.deltaTime));
+        internal static void Simulate() => Engine.All<Rigidbody>().OrderBy(b => !b.isKinematic).ToList().ForEach(b => b.Step(Time.deltaTime));
 
         // Pushes the capsule, as five spheres along its axis, out of every other collider to the
         // contact offset, and takes away the velocity into that surface relative to its body.
         internal static void PushOut(Rigidbody body)
         {
             CapsuleCollider capsule = body.GetComponent<CapsuleCollider>();
-            foreach (Collider other in All<Collider>().Where(c => c != capsule))
+            foreach (Collider other in Engine.All<Collider>().Where(c => c != capsule))
             {
                 for (int i = -2; i <= 2; i++)
                 {
