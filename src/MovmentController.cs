@@ -112,6 +112,12 @@ public class MovmentController : MonoBehaviour
         slide.action.canceled += Crouch;
         Cursor.lockState = CursorLockMode.Locked; // lock the mouse to this window
     }
+    private void OnDestroy()
+    {
+        jump.action.started -= Jump;
+        slide.action.started -= Crouch;
+        slide.action.canceled -= Crouch;
+    }
     /// <summary>
     /// Sweeps a 0.49 sphere 0.1 units sideways and, on a hit, stores the wall normal, its WallData
     /// and its velocity.
@@ -271,13 +277,13 @@ public class MovmentController : MonoBehaviour
         // Steps the roll towards targetRoll by no more than viewRollSpeed per second, so it never
         // overshoots.
         cameraRoll -= Mathf.Min(Time.deltaTime * viewRollSpeed, Mathf.Abs(cameraRoll - targetRoll)) * Mathf.Sign(cameraRoll-targetRoll);//roll the camera slowly towards the target
-        view.transform.localRotation = Quaternion.Euler(view.transform.rotation.eulerAngles.x + lookDir.y, 0, cameraRoll);//new camera roll
+        view.transform.localRotation = Quaternion.Euler(Mathf.Clamp(Mathf.DeltaAngle(0, view.transform.rotation.eulerAngles.x) + lookDir.y, -90, 90), 0, cameraRoll);//new camera roll
 
         // movement code. first we get the inputs relative to the players rotation
         input = movement.action.ReadValue<Vector2>();
-        // While sliding the input target is zero, so the player only coasts and slows through
+        // While sliding the input force is off, so the player only coasts and slows through
         // drag.
-        Vector3 inputDirection = new Vector3(input.x*walkSpeed, 0, input.y > 0 ? input.y*sprintSpeed : input.y*walkSpeed)*(isSlidding?0:1);
+        Vector3 inputDirection = new Vector3(input.x*walkSpeed, 0, input.y > 0 ? input.y*sprintSpeed : input.y*walkSpeed);
         // The velocity is turned into the player's local space so it can be compared with the
         // local input target.
         Vector3 difference = inputDirection - Quaternion.Inverse(playerRB.rotation) * (playerRB.velocity - enviromentVelocity); // we want to pull the velocity towards the target
@@ -288,7 +294,7 @@ public class MovmentController : MonoBehaviour
             difference.z = Mathf.Max(difference.z, 0); // when running, and you change direction quickly, this would be the difference in velocity if you had come to a stop (sprint penalty if not)
         }
         // applies the force to the (x,z) axis of the players new rotation. 
-        playerRB.AddRelativeForce(Vector3.Scale(difference,Vector3.one-Vector3.up) * acceleration * (grounded?1:airspeed), ForceMode.Acceleration);
+        playerRB.AddRelativeForce(Vector3.Scale(difference,Vector3.one-Vector3.up) * acceleration * (grounded?1:airspeed) * (isSlidding?0:1), ForceMode.Acceleration);
 
         // for air or ground drag respectivly
         playerRB.velocity = enviromentVelocity + (playerRB.velocity - enviromentVelocity) * (1f - Time.deltaTime * drag);

@@ -60,6 +60,9 @@ public class JobTests
         Assert.Equal(30, player.transform.rotation.eulerAngles.y, 1);
         Assert.Equal(20, Camera.main.transform.localRotation.eulerAngles.x, 1);
         Assert.Equal(30, MathF.Atan2(body.velocity.x, body.velocity.z) * 180 / MathF.PI, 1);
+        player.look.action.SetValue(new Vector2(0, 10));
+        Run(10);
+        Assert.Equal(90, Camera.main.transform.localRotation.eulerAngles.x, 1);
     }
 
     [Fact]
@@ -126,10 +129,13 @@ public class JobTests
     {
         CapsuleCollider capsule = player.GetComponent<CapsuleCollider>();
         Assert.Equal(player.playerHeight, capsule.height);
+        player.movement.action.SetValue(new Vector2(0, 1));
+        Run(50);
         player.slide.action.Press();
         Run(25);
         Assert.True(player.isSlidding);
         Assert.Equal(player.slideHeight, capsule.height);
+        Assert.True(body.velocity.z > player.walkSpeed);
         player.slide.action.Release();
         Run(25);
         Assert.False(player.isSlidding);

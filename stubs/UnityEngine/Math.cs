@@ -120,5 +120,7 @@ namespace UnityEngine
         public static float Max(float a, float b) => MathF.Max(a, b);
         public static float Abs(float f) => MathF.Abs(f);
         public static float Sign(float f) => f >= 0 ? 1 : -1;
+        public static float Clamp(float f, float min, float max) => Math.Clamp(f, min, max);
+        public static float DeltaAngle(float current, float target) => ((target - current) % 360 + 540) % 360 - 180;
     }
 }
