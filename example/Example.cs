@@ -74,8 +74,6 @@ public static class Example
         return (controller, mover);
     }
 
-    static float Signed(float degrees) => degrees > 180 ? degrees - 360 : degrees;
-
     static void Main()
     {
         (MovmentController player, MovingPlatform platform) = Build();
@@ -111,8 +109,8 @@ public static class Example
                     Console.WriteLine(string.Format(CultureInfo.InvariantCulture,
                         "t={0:F2} pos={1} vel={2} grounded={3} wallrunning={4} sliding={5} height={6:F2} yaw={7:F2} pitch={8:F2} roll={9:F2} platform={10}",
                         steps * Time.deltaTime, body.position, body.GetComponent<Rigidbody>().velocity, player.grounded, player.wallrunning, player.isSlidding,
-                        body.GetComponent<CapsuleCollider>().height, Signed(body.rotation.eulerAngles.y), Signed(view.localRotation.eulerAngles.x),
-                        Signed(view.localRotation.eulerAngles.z), platform.transform.position));
+                        body.GetComponent<CapsuleCollider>().height, Mathf.DeltaAngle(0, body.rotation.eulerAngles.y), Mathf.DeltaAngle(0, view.localRotation.eulerAngles.x),
+                        Mathf.DeltaAngle(0, view.localRotation.eulerAngles.z), platform.transform.position));
                     break;
                 default:
                     Console.WriteLine("skipped, not a command: " + line);
